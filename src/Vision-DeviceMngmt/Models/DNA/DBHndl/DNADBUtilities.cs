@@ -563,7 +563,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 actionItems = null;
                 if(solutionActionActs != null && solutionActionActs.Count > 0)
                 {
-                    solutionActionActs = solutionActionActs.OrderBy(y => y.SequenceID).OrderBy(y => y.ProcessActionSequenceID).ToList<SolutionActionView>();
+                    solutionActionActs = solutionActionActs.OrderBy(y => y.SequenceID).ThenBy(y => y.ProcessActionSequenceID).ToList<SolutionActionView>();
 
                     actionItems = new ActionList[solutionActionActs.Count];
                     for(int i = 0; i < solutionActionActs.Count; i++)
@@ -1813,6 +1813,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                     continue;
                 }
 
+                dataRows.Clear();
                 row = dataTable.NewRow();
 
                 row["DeviceAttributeID"] = devAttribute.DeviceAttributeID;

@@ -35,10 +35,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         /// <returns>A new entity, or null if the database does not hold the name</returns>
         public static Entity GetEntityFromName(string entityName)
         {
-            Dictionary<string, object> conditions = new Dictionary<string, object>();
-            conditions.Add("EntityName", entityName);
-
-            return GetInstanceDataFromDataRow<Entity>(GetDataRowsFromDB("Select * From Entities", conditions, false)).FirstOrDefault();
+            return GetEntity("EntityName", entityName);
         }
 
         /// <summary>
@@ -49,10 +46,7 @@ namespace IXVEVO.Vision.MgrInf.DBCom
         public static List<DataColumn> GetEntityColumns(int entityID)
         {
             List<DataColumn> columns = new List<DataColumn>();
-            Dictionary<string, object> conditions = new Dictionary<string, object>();
-            conditions.Add("EntityID", entityID);
-
-            Entity entity = GetInstanceDataFromDataRow<Entity>(GetDataRowsFromDB("Select * From Entities", conditions, false)).FirstOrDefault();
+            Entity entity = GetEntity("EntityID", entityID);
 
             if(entity == null)
             {
@@ -119,6 +113,17 @@ namespace IXVEVO.Vision.MgrInf.DBCom
             }
 
             return items;
+        }
+
+        /// <summary>
+        /// This method gets a new entity from table Entities by the value of one of its columns
+        /// </summary>
+        private static Entity GetEntity(string columnName, object value)
+        {
+            Dictionary<string, object> conditions = new Dictionary<string, object>();
+            conditions.Add(columnName, value);
+
+            return GetInstanceDataFromDataRow<Entity>(GetDataRowsFromDB("Select * From Entities", conditions, false)).FirstOrDefault();
         }
 
         /// <summary>

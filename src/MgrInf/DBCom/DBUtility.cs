@@ -141,15 +141,17 @@ namespace IXVEVO.Vision.MgrInf.DBCom
 
                 foreach(KeyValuePair<string, object> item in conditions ?? new Dictionary<string, object>())
                 {
+                    string comparisonOperator = "=";
+                    object value = item.Value;
                     Match match = comparison.Match(item.Value as string ?? "");
-                    object value = match.Success ? match.Groups[2].Value : item.Value;
 
-                    if(match.Success && long.TryParse(match.Groups[2].Value, out long number))
+                    if(match.Success)
                     {
-                        value = number;
+                        comparisonOperator = match.Groups[1].Value;
+                        value = long.TryParse(match.Groups[2].Value, out long number) ? number : match.Groups[2].Value;
                     }
 
-                    clauses.Add(item.Key + " " + (match.Success ? match.Groups[1].Value : "=") + " " + AddParameter(command, value));
+                    clauses.Add(item.Key + " " + comparisonOperator + " " + AddParameter(command, value));
                 }
 
                 command.CommandText = (clauses.Count == 0) ? sqlStatement : sqlStatement + " Where " + string.Join(" And ", clauses);

@@ -8,7 +8,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
 {
     /// <summary>
     /// The tests share one DNA.db: DNADBUtilities keeps its state in statics. Before the first DBDataHandler is created, the working
-    /// directory moves to a new folder with a README.md that carries the key; the example's sample catalogue is then loaded.
+    /// directory moves to a new folder with a README.md that carries the key on a line of its own, with line feeds alone; the example's sample catalogue is then loaded.
     /// </summary>
     public class DatabaseFixture
     {
@@ -17,7 +17,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
 
         public DatabaseFixture()
         {
-            File.WriteAllText(Path.Combine(Folder, "README.md"), "# Tests\n\nEncryptionKey: " + Key + "\n");
+            File.WriteAllText(Path.Combine(Folder, "README.md"), "# Tests\n\nEncryptionKey: " + Key + "\n\nThe key's line need not be the last.\n");
             Directory.SetCurrentDirectory(Folder);
             new DBDataHandler();
             Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sample.sql")));

@@ -83,6 +83,19 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
             string resolution = attributes.Single(x => x.AttributeName == "Resolution").DefaultValue;
             Assert.NotEqual("600dpi", resolution);
             Assert.Equal("600dpi", aes.Decrpt(DatabaseFixture.Key, resolution));
+
+            db.Execute("Insert Into AttributeNames Values (4, 'Serial Number', 1)");
+            try
+            {
+                Assert.True(handler.SaveDeviceAttributesToDB(Json(new DeviceAttribute() { DeviceID = "DEV-5", AttributeName = "ColorMode" }, new DeviceAttribute() { DeviceID = "DEV-5", AttributeName = "Serial Number", DefaultValue = aes.Encrypt(DatabaseFixture.Key, "SN-5S") })));
+                attributes = handler.GetDeviceAttributesFromDB("DEV-5");
+                Assert.Null(attributes.Single(x => x.AttributeName == "ColorMode").DefaultValue);
+                Assert.Equal("SN-5S", attributes.Single(x => x.AttributeName == "Serial Number").DefaultValue);
+            }
+            finally
+            {
+                db.Execute("Delete From AttributeNames Where AttributeNameID = 4");
+            }
         }
 
         [Fact]
@@ -97,17 +110,18 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
         }
 
         [Fact]
-        public void SaveDeviceConfigurations_SecondSaveUpdatesConnection_AndReadsGroupedByConnectionTypeFromMinusOne()
+        public void SaveDeviceConfigurations_SecondSaveUpdatesConnectionOfAnyType_AndReadsGroupedByConnectionTypeFromMinusOne()
         {
             Assert.True(handler.SaveDeviceInfoToDB(Json(new DBDevice() { DeviceID = "DEV-6G", DeviceType = "Printer" })));
             Assert.True(handler.SaveDeviceConfigurationsToDB(Json(
                 new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "USB-1", ConnectionType = 1, Address = "A1" },
                 new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "HUB-0", ConnectionType = 0, Address = "old" },
                 new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "NONE", ConnectionType = -1 })));
-            Assert.True(handler.SaveDeviceConfigurationsToDB(Json(new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "HUB-0", ConnectionType = 0, Address = "new" })));
+            Assert.True(handler.SaveDeviceConfigurationsToDB(Json(new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "HUB-0", ConnectionType = 0, Address = "new" },
+                new DeviceConfiguration() { DeviceID = "DEV-6G", DependentDeviceID = "USB-1", ConnectionType = 1, Address = "A2" })));
 
             List<IList<DeviceConfiguration>> groups = handler.GetDeviceConfigurations("DEV-6G");
-            Assert.Equal(new[] { "NONE:-1:", "HUB-0:0:new", "USB-1:1:A1" }, groups.Select(g => string.Join(",", g.Select(c => c.DependentDeviceID + ":" + c.ConnectionType + ":" + c.Address))));
+            Assert.Equal(new[] { "NONE:-1:", "HUB-0:0:new", "USB-1:1:A2" }, groups.Select(g => string.Join(",", g.Select(c => c.DependentDeviceID + ":" + c.ConnectionType + ":" + c.Address))));
         }
 
         [Fact]
@@ -143,13 +157,20 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
         }
 
         [Fact]
-        public void SaveDeviceCollection_WithoutDevice_IsRefused()
+        public void SaveDeviceCollection_WithoutDevice_OrWithASectionThatFailsOrThrows_IsRefused()
         {
-            string collection = JsonConvert.SerializeObject(new Dictionary<string, string>() { ["Attribute"] = Json(new DeviceAttribute() { DeviceID = "DEV-8N", AttributeName = "Resolution", DefaultValue = "300dpi" }) });
+            string attribute = Json(new DeviceAttribute() { DeviceID = "DEV-8N", AttributeName = "Resolution", DefaultValue = "300dpi" });
+            string collection = JsonConvert.SerializeObject(new Dictionary<string, string>() { ["Attribute"] = attribute });
 
             Assert.False(handler.SaveDeviceCollectionToDB(collection));
             Assert.Equal("Can't save device collection due to missing device data", DBDataHandler.ResultItem.Message);
+
+            collection = JsonConvert.SerializeObject(new Dictionary<string, string>() { ["Device"] = Json(new DBDevice() { DeviceID = "DEV-8N", DeviceType = "Toaster" }), ["Attribute"] = attribute });
+            Assert.False(handler.SaveDeviceCollectionToDB(collection));
             Assert.Empty(handler.GetDeviceAttributesFromDB("DEV-8N"));
+
+            collection = JsonConvert.SerializeObject(new Dictionary<string, string>() { ["Device"] = Json(new DBDevice() { DeviceID = "DEV-8T", DeviceType = "Printer" }), ["Attribute"] = Json(new DeviceAttribute() { AttributeName = "Resolution" }) });
+            Assert.False(handler.SaveDeviceCollectionToDB(collection));
         }
 
         [Theory]

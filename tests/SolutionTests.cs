@@ -40,13 +40,16 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
         }
 
         [Fact]
-        public void GetAllSolutionForDevice_GivesItsTypeSolutions_ElseTheGenericOnes()
+        public void GetAllSolutionForDevice_GivesItsTypeSolutionsWithTheirRank_ElseTheGenericOnes_AndTheNextIsTheBestRankedNotFailed()
         {
             Assert.True(handler.SaveDeviceInfoToDB(Json(new DBDevice() { DeviceID = "SOL-12P", DeviceType = "Printer" }, new DBDevice() { DeviceID = "SOL-12S", DeviceType = "Scanner" })));
 
-            Assert.Equal(new[] { 1, 2 }, handler.GetAllSolutionForDevice("SOL-12P").Select(x => x.SolutionID));
+            Assert.Equal(new[] { "1:2", "2:1" }, handler.GetAllSolutionForDevice("SOL-12P").Select(x => x.SolutionID + ":" + x.Rank));
             Solution generic = Assert.Single(handler.GetAllSolutionForDevice("SOL-12S"));
-            Assert.Equal((3, "Check the cable", 0), (generic.SolutionID, generic.Name, generic.DeviceTypeID));
+            Assert.Equal((3, "Check the cable", 0, 1), (generic.SolutionID, generic.Name, generic.DeviceTypeID, generic.Rank));
+
+            Assert.True(handler.SaveSolutionTransactions(Json(new SolutionTransaction() { SolutionID = 1, DeviceID = "SOL-12P", Status = -1 })));
+            Assert.Equal(2, DNADBUtilities.DetermineNextSolution("SOL-12P").SolutionID);
         }
 
         [Fact]

@@ -73,9 +73,15 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl {
                     case "instancesetting":
                         result = SaveDeviceInstananceSettingsToDB(collection[key]);
                         break;
+                    default:
+                        continue;
+                    }
+                    if (!result) {
+                        break;
                     }
                 }
             } catch (Exception ex) {
+                result = false;
                 ResultItem = logger.Error(900000, "Can't save device collection due to " + ex.Message, 0d);
             }
             return result;

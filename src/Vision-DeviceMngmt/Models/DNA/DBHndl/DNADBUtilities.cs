@@ -252,6 +252,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         solution.SolutionID = solutionID;
                         solution.Name = rowItem["Name"].ToString();
                         solution.Description = (rowItem["Description"] == null || rowItem["Description"].ToString().Length == 0) ? "" : rowItem["Description"].ToString();
+                        solution.Rank = (rowItem["Rank"] == null || rowItem["Rank"].ToString().Length == 0) ? 0 : Convert.ToInt32(rowItem["Rank"]);
                         devSolution.solutions.Add(solution);
                     }
                 }
@@ -434,6 +435,8 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                     return nextDeviceSolutions;
                 }
 
+                devTypeID = dbDevice.DeviceTypeID;
+
                 if(devTypeID <= 0)
                 {
                     ResultItem = logger.Error(900000, "Can't find solutions for the devive ID " + deviceID + " with an empty device Type", 0);
@@ -504,6 +507,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             {
                 if(devSolution != null && devSolution.solutions != null)
                 {
+                    devSolution.solutions = fullSolutions.FindAll(x => devSolution.solutions.Contains(x));
                     nextDeviceSolutions.Add(devSolution);
                 }
             }
@@ -837,7 +841,10 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 intTransactionID = ++maxTransactionID;
                 row["TransactionID"] = intTransactionID;
                 dataRows.Add(row);
-                DM.AddInformationDataToDB(entity, dataRows);
+                if(DM.AddInformationDataToDB(entity, dataRows) == false)
+                {
+                    intTransactionID = 0;
+                }
             }
             else
             {
@@ -845,7 +852,10 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 row["TransactionID"] = intTransactionID;
                 updateRows.Add(row);
                 keyNames.Add("TransactionID");
-                DM.UpdateInformationDataToDB(entity, updateRows, keyNames);
+                if(DM.UpdateInformationDataToDB(entity, updateRows, keyNames) == false)
+                {
+                    intTransactionID = 0;
+                }
             }
 
             return intTransactionID;
@@ -1613,7 +1623,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         row["AttributeNameID"] = attrNameType.AttributeNameID;
                         row["DeviceID"] = item.DeviceID.Trim();
                         row["DefaultValue"] = item.DefaultValue;
-                        if(attrNameType.Name.ToLower() != "serialnumber" || attrNameType.Name.ToLower() == "serial number") // make sure the serial number will not been encrpted because it has encrypted in RTP
+                        if(item.DefaultValue != null && attrNameType.Name.ToLower() != "serialnumber" && attrNameType.Name.ToLower() != "serial number") // make sure the serial number will not been encrpted because it has encrypted in RTP
                         {
                             row["DefaultValue"] = GetStringForCryption(item.DefaultValue.Trim(), 0);
                         }
@@ -1678,7 +1688,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 dataTable.Columns.Add(col);
             }
 
-            devConfigs = GetDeviceConfigurations(cofgItem.DeviceID);
+            devConfigs = GetDeviceConfigurationList(cofgItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
 
             if(devConfigs != null && devConfigs.Count > 0)
             {
@@ -1697,7 +1707,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 if(isSaved == true)
                 {
                     DM = new DataManager(_dbPrivider);
-                    devConfigs = GetDeviceConfigurations(cofgItem.DeviceID);
+                    devConfigs = GetDeviceConfigurationList(cofgItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
                     devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID.ToLower() == cofgItem.DeviceID.ToLower() && y.DependentDeviceID.ToLower() == cofgItem.DependentDeviceID.ToLower());
                 }
             }
@@ -1930,6 +1940,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 /// just in case the end is not '\r','\n', using the following just make sure to get correct key:
                 /// 
                 crptionKey = crptionKey.Contains('\r') ? crptionKey.Substring(0, crptionKey.IndexOf('\r')) : crptionKey;
+                crptionKey = crptionKey.Contains('\n') ? crptionKey.Substring(0, crptionKey.IndexOf('\n')) : crptionKey;
 
                 if(crptionKey == null || crptionKey.Trim().Length == 0)
                 {

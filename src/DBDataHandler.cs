@@ -142,11 +142,11 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl {
         }
 
         public List<Solution> CollectionSolutionFromDB(int deviceTypeID, int solutionID, int solutionTypeID) {
-            return DNADBUtilities.GetSoultionDataFromDB(deviceTypeID, solutionID, solutionTypeID);
+            return DNADBUtilities.GetSolutionDataFromDB(deviceTypeID, solutionID, solutionTypeID);
         }
 
         public List<SolutionSequence> GenerateActionSequences(int solutionID) {
-            return DNADBUtilities.GetSoultionSequencesFromDB(solutionID);
+            return DNADBUtilities.GetSolutionSequencesFromDB(solutionID);
         }
 
         public List<Solution> GetAllSolutionForDevice(string deviceID) {

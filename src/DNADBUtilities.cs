@@ -18,8 +18,8 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Dirctr.DNA.DBHndl.DNADBUtilities");
         private static DataManager DM = null;
 
-        private static IDataBaseProvider _dbPrivider = SetupDBConnection();
-        private static string crptionKey = "";
+        private static IDataBaseProvider _dbProvider = SetupDBConnection();
+        private static string encryptionKey = "";
         private static AesOperation cryOperator = new AesOperation();
 
         /// <summary>
@@ -34,16 +34,16 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         {
             try
             {
-                if(_dbPrivider == null)
+                if(_dbProvider == null)
                 {
-                    _dbPrivider = new SQLiteDatabaseProvider();
+                    _dbProvider = new SQLiteDatabaseProvider();
                 }
 
-                DBUtility.SetDBProvider(_dbPrivider);
+                DBUtility.SetDBProvider(_dbProvider);
 
                 if(DM == null)
                 {
-                    DM = new DataManager(_dbPrivider);
+                    DM = new DataManager(_dbProvider);
                 }
             }
             catch(Exception ex)
@@ -51,7 +51,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 ResultItem = logger.Error(900000, "Can't setup database due to " + ex.Message, 0);
             }
 
-            return _dbPrivider;
+            return _dbProvider;
         }
 
 
@@ -87,7 +87,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <param name="deviceTypeID">Device type ID that the solution bound to</param>
         /// <param name="solutionID">Solution ID</param>
         /// <param name="solutionTypeID">Solution type ID</param>
-        public static List<Solution> GetSoultionDataFromDB(int deviceTypeID, int solutionID, int solutionTypeID)
+        public static List<Solution> GetSolutionDataFromDB(int deviceTypeID, int solutionID, int solutionTypeID)
         {
             List<Solution> solutions = new List<Solution>();
 
@@ -122,7 +122,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <summary>
         /// This method gets all solution sequences of a solution
         /// </summary>
-        public static List<SolutionSequence> GetSoultionSequencesFromDB(int solutionID)
+        public static List<SolutionSequence> GetSolutionSequencesFromDB(int solutionID)
         {
             List<SolutionSequence> solutionSequences = new List<SolutionSequence>();
             Dictionary<string, object> conditions = new Dictionary<string, object>();
@@ -762,9 +762,9 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// This method gets the data row list for selecting data 
         /// </summary>
         /// <param name="entityName">the entity name that will be used for SQLSelect</param>
-        /// <param name="parmDist">The parameters to select the rows</param>
+        /// <param name="conditions">The parameters to select the rows</param>
         /// <returns></returns>
-        public static List<DataRow> GetDataRowListFromDB(string entityName, Dictionary<string, object> parmDist)
+        public static List<DataRow> GetDataRowListFromDB(string entityName, Dictionary<string, object> conditions)
         {
             List<DataRow> dataRows = null;
 
@@ -779,7 +779,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 return dataRows;
             }
 
-            dataRows = DM.GetInformationData(entity, parmDist);
+            dataRows = DM.GetInformationData(entity, conditions);
 
             return dataRows;
         }
@@ -948,7 +948,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         public static bool SaveSolutionExecutionsToDB(ExecutionResult item)
         {
             int transID = 0;
-            bool isSucessful = false;
+            bool isSuccessful = false;
             if(item.SuccessExecutions != null && item.SuccessExecutions.Count > 0)
             {
                 foreach(ExecutionDetail m in item.SuccessExecutions)
@@ -971,11 +971,11 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
                     if(transID > 0)
                     {
-                        isSucessful = true;
+                        isSuccessful = true;
                     }
                     else
                     {
-                        isSucessful = false;
+                        isSuccessful = false;
                         break;
                     }
                 }
@@ -1003,7 +1003,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
                     if(transID > 0)
                     {
-                        isSucessful = true;
+                        isSuccessful = true;
 
                         TroubleshootingLog log = new TroubleshootingLog()
                         {
@@ -1018,21 +1018,21 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                             TimeEnd = m.ActionEndTime
                         };
 
-                        isSucessful = SaveTroubleShootingLogToDB(log);
-                        if(isSucessful == false)
+                        isSuccessful = SaveTroubleShootingLogToDB(log);
+                        if(isSuccessful == false)
                         {
                             break;
                         }
                     }
                     else
                     {
-                        isSucessful = false;
+                        isSuccessful = false;
                         break;
                     }
                 }
             }
 
-            return isSucessful;
+            return isSuccessful;
         }
 
         /// <summary>
@@ -1208,7 +1208,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<DeviceConfiguration> configAllItems = null;
             Dictionary<string, object> conditions = new Dictionary<string, object>();
             string sqlStatement = "Select * from vwDeviceConfigurations";
-            int maxCntNM = 0;
+            int maxConnectionType = 0;
 
             conditions.Add("DeviceConfigID", ">=0");
             if(deviceID != null && deviceID.Trim().Length > 0)
@@ -1222,8 +1222,8 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
             if(configAllItems != null && configAllItems.Count > 0 && deviceID != null && deviceID.Length > 0)
             {
-                maxCntNM = configAllItems.OrderByDescending(x => x.ConnectionType).First().ConnectionType;
-                for(int i = -1; i <= maxCntNM; i++)
+                maxConnectionType = configAllItems.OrderByDescending(x => x.ConnectionType).First().ConnectionType;
+                for(int i = -1; i <= maxConnectionType; i++)
                 {
                     connectionItem = configAllItems.FindAll(x => x.DeviceID.Trim() == deviceID && x.ConnectionType == i);
 
@@ -1242,7 +1242,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <returns>Retunrs setting list</returns>
         public static List<DeviceSetting> GetDeviceSettings(string deviceID)
         {
-            List<DeviceSetting> deivceSettings = new List<DeviceSetting>();
+            List<DeviceSetting> deviceSettings = new List<DeviceSetting>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
 
@@ -1257,13 +1257,13 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
             List<DataRow> dataRows = DBUtility.GetDataRowsFromDB(sqlStatement, conditions, false);
 
-            deivceSettings = DBUtility.GetInstanceDataFromDataRow<DeviceSetting>(dataRows);
+            deviceSettings = DBUtility.GetInstanceDataFromDataRow<DeviceSetting>(dataRows);
 
-            if(deivceSettings != null && deivceSettings.Count > 0 && deviceID != null && deviceID.Length > 0)
+            if(deviceSettings != null && deviceSettings.Count > 0 && deviceID != null && deviceID.Length > 0)
             {
-                deivceSettings = deivceSettings.FindAll(x => x.DeviceID.Trim() == deviceID);
+                deviceSettings = deviceSettings.FindAll(x => x.DeviceID.Trim() == deviceID);
             }
-            return deivceSettings;
+            return deviceSettings;
         }
 
         /// <summary>
@@ -1273,7 +1273,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <returns>True or False </returns>
         public static bool IsValidJSONData(string entityName, string JSONdata)
         {
-            bool isValeData = false; // initialize as false
+            bool isValidData = false; // initialize as false
 
             List<AttributeType> attributeTypes = null;
             List<AttributeName> attributeNames = null;
@@ -1291,14 +1291,14 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             if(entityName == null || entityName.Trim().Length == 0 || entity == null || entity.EntityID <= 0)
             {
                 ResultItem = logger.Error(900000, "Invalid entity", 0);
-                return isValeData;
+                return isValidData;
             }
 
             if(JSONdata == null || JSONdata.ToString().Trim().Length == 0)
             {
                 errMsg = "Can't save " + entity.EntityName + " to database due to empty JSON data";
                 ResultItem = logger.Error(900000, errMsg, 0);
-                return isValeData;
+                return isValidData;
             }
 
             colItems = DBUtility.GetEntityColumns(entity.EntityID);
@@ -1306,7 +1306,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             if(colItems == null || colItems.Count == 0)
             {
                 ResultItem = logger.Error(900000, "Can't get data columns for the entity " + entity.EntityName, 0);
-                return isValeData;
+                return isValidData;
             }
 
             foreach(DataColumn item in colItems)
@@ -1315,13 +1315,13 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
                 if(chkColumnName == null || chkColumnName.Trim().Length == 0)
                 {
-                    isValeData = false;
+                    isValidData = false;
                     ResultItem = logger.Error(900000, "Data Column with empty name", 0);
-                    return isValeData;
+                    return isValidData;
                 }
             }
 
-            isValeData = true;
+            isValidData = true;
 
             if(entityName == "SolutionExecution")
             {
@@ -1342,7 +1342,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save Device info due to invalid data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1355,7 +1355,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = (attributeTypes == null || attributeTypes.Count == 0) ? "Can't get attribute types from database" : "Can't get attribute names from database";
                             ResultItem = logger.Error(900000, "Can't save device attributes to database due to " + errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         devAttributes = JsonConvert.DeserializeObject<List<DeviceAttribute>>(JSONdata); // deserialize JSON
@@ -1368,7 +1368,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save device attributes to database due to invalid JSON data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1382,7 +1382,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save configuration data due to missing device ID or dependent Device ID";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1396,7 +1396,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save device instance settings to database due to invalid data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1410,7 +1410,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save solution transaction to database due to invalid data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1424,7 +1424,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save troubleshooting log to database due to invalid data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
 
                         break;
@@ -1434,7 +1434,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         {
                             errMsg = "Can't save solution execution to database due to invalid data";
                             ResultItem = logger.Error(900000, errMsg, 0);
-                            isValeData = false;
+                            isValidData = false;
                         }
                         break;
                     default:
@@ -1447,9 +1447,9 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             {
                 errMsg = "Can't save " + entity.EntityName + " to database due to " + ex.Message;
                 ResultItem = logger.Error(900000, errMsg, 0);
-                isValeData = false;
+                isValidData = false;
             }
-            return isValeData;
+            return isValidData;
         }
 
 
@@ -1654,9 +1654,9 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <summary>
         /// Save DeviceConfig into database please have correct device typeID in the devcieAttribute
         /// </summary>
-        /// <param name="cofgItem">device configuration</param>
+        /// <param name="configItem">device configuration</param>
         /// <returns>true if success false if fail</returns>
-        public static bool SaveDeviceConfigurationDataToDB(DeviceConfiguration cofgItem)
+        public static bool SaveDeviceConfigurationDataToDB(DeviceConfiguration configItem)
         {
             bool isSaved = false;
             string errMsg = "";
@@ -1670,7 +1670,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             DataRow row = null;
 
 
-            if(cofgItem == null || cofgItem.DeviceID == null || cofgItem.DeviceID.Trim().Length == 0 || cofgItem.DependentDeviceID == null || cofgItem.DependentDeviceID.Trim().Length == 0)
+            if(configItem == null || configItem.DeviceID == null || configItem.DeviceID.Trim().Length == 0 || configItem.DependentDeviceID == null || configItem.DependentDeviceID.Trim().Length == 0)
             {
                 errMsg = "Can't save configuration info to database due to Empty data";
                 ResultItem = logger.Error(900000, errMsg, 0);
@@ -1688,27 +1688,27 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 dataTable.Columns.Add(col);
             }
 
-            devConfigs = GetDeviceConfigurationList(cofgItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
+            devConfigs = GetDeviceConfigurationList(configItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
 
             if(devConfigs != null && devConfigs.Count > 0)
             {
-                devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID.ToLower() == cofgItem.DeviceID.ToLower() && y.DependentDeviceID.ToLower() == cofgItem.DependentDeviceID.ToLower());
+                devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID.ToLower() == configItem.DeviceID.ToLower() && y.DependentDeviceID.ToLower() == configItem.DependentDeviceID.ToLower());
             }
 
             if(devCfgItem == null || devCfgItem.DeviceConfigID <= 0)
             {
                 row = dataTable.NewRow();
-                row["DeviceID"] = cofgItem.DeviceID;
-                row["DependentDeviceID"] = cofgItem.DependentDeviceID;
+                row["DeviceID"] = configItem.DeviceID;
+                row["DependentDeviceID"] = configItem.DependentDeviceID;
                 dataRows.Add(row);
 
                 isSaved = DM.AddInformationDataToDB(entity, dataRows);
 
                 if(isSaved == true)
                 {
-                    DM = new DataManager(_dbPrivider);
-                    devConfigs = GetDeviceConfigurationList(cofgItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
-                    devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID.ToLower() == cofgItem.DeviceID.ToLower() && y.DependentDeviceID.ToLower() == cofgItem.DependentDeviceID.ToLower());
+                    DM = new DataManager(_dbProvider);
+                    devConfigs = GetDeviceConfigurationList(configItem.DeviceID).SelectMany(x => x).ToList<DeviceConfiguration>();
+                    devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID.ToLower() == configItem.DeviceID.ToLower() && y.DependentDeviceID.ToLower() == configItem.DependentDeviceID.ToLower());
                 }
             }
 
@@ -1720,7 +1720,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 return isSaved;
             }
 
-            cofgItem.DeviceConfigID = devCfgItem.DeviceConfigID;
+            configItem.DeviceConfigID = devCfgItem.DeviceConfigID;
 
             // Start of save device connection
             entityName = "DeviceConnection";
@@ -1740,14 +1740,14 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
 
             row = dataTable.NewRow();
 
-            row["DeviceConfigID"] = cofgItem.DeviceConfigID;
-            row["ConnectionType"] = cofgItem.ConnectionType;
-            row["Address"] = cofgItem.Address;
-            row["OrderID"] = cofgItem.OrderID;
+            row["DeviceConfigID"] = configItem.DeviceConfigID;
+            row["ConnectionType"] = configItem.ConnectionType;
+            row["Address"] = configItem.Address;
+            row["OrderID"] = configItem.OrderID;
 
             dataRows.Add(row);
 
-            devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID == cofgItem.DeviceID && y.DependentDeviceID == cofgItem.DependentDeviceID && y.ConnectionType == cofgItem.ConnectionType);
+            devCfgItem = devConfigs.FirstOrDefault(y => y.DeviceID == configItem.DeviceID && y.DependentDeviceID == configItem.DependentDeviceID && y.ConnectionType == configItem.ConnectionType);
 
             if(devCfgItem == null || devCfgItem.DeviceConfigID <= 0)
             {
@@ -1906,8 +1906,8 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// </summary>
         /// <returns>Encrypted/Decrpted string </returns>
         /// <param name="inputData">Input data</param>
-        /// <param name="crytionMode">0 for enctypt and other for decryption</param>
-        private static string GetStringForCryption(string inputData, int crytionMode)
+        /// <param name="cryptionMode">0 for enctypt and other for decryption</param>
+        private static string GetStringForCryption(string inputData, int cryptionMode)
         {
             string outputData = "";
             string errMsg = "";
@@ -1917,7 +1917,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 return outputData;
             }
 
-            if(crptionKey == null || crptionKey.Trim().Length == 0) // read key from the README.md
+            if(encryptionKey == null || encryptionKey.Trim().Length == 0) // read key from the README.md
             {
                 if(File.Exists("README.md") == false)
                 {
@@ -1935,24 +1935,24 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                     return outputData;
                 }
 
-                crptionKey = content.Substring(content.IndexOf("EncryptionKey:")).Trim().Replace("EncryptionKey:", "").TrimEnd('\r', '\n');
+                encryptionKey = content.Substring(content.IndexOf("EncryptionKey:")).Trim().Replace("EncryptionKey:", "").TrimEnd('\r', '\n');
 
                 /// just in case the end is not '\r','\n', using the following just make sure to get correct key:
                 /// 
-                crptionKey = crptionKey.Contains('\r') ? crptionKey.Substring(0, crptionKey.IndexOf('\r')) : crptionKey;
-                crptionKey = crptionKey.Contains('\n') ? crptionKey.Substring(0, crptionKey.IndexOf('\n')) : crptionKey;
+                encryptionKey = encryptionKey.Contains('\r') ? encryptionKey.Substring(0, encryptionKey.IndexOf('\r')) : encryptionKey;
+                encryptionKey = encryptionKey.Contains('\n') ? encryptionKey.Substring(0, encryptionKey.IndexOf('\n')) : encryptionKey;
 
-                if(crptionKey == null || crptionKey.Trim().Length == 0)
+                if(encryptionKey == null || encryptionKey.Trim().Length == 0)
                 {
                     errMsg = "Can't encrpt/decrpt due to empty Encryption Key in the file README.md";
                     ResultItem = logger.Error(900000, errMsg, 0);
                     return outputData;
                 }
 
-                crptionKey = crptionKey.Trim();
+                encryptionKey = encryptionKey.Trim();
             }
 
-            outputData = (crytionMode <= 0) ? cryOperator.Encrypt(crptionKey, inputData) : cryOperator.Decrpt(crptionKey, inputData);
+            outputData = (cryptionMode <= 0) ? cryOperator.Encrypt(encryptionKey, inputData) : cryOperator.Decrypt(encryptionKey, inputData);
 
             return outputData;
         }

@@ -82,7 +82,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl.Tests
             Assert.Equal(serial, db.Execute("Select DefaultValue From DeviceAttributes Where DeviceID = 'DEV-5' And AttributeNameID = 1")[0][0]);
             string resolution = attributes.Single(x => x.AttributeName == "Resolution").DefaultValue;
             Assert.NotEqual("600dpi", resolution);
-            Assert.Equal("600dpi", aes.Decrpt(DatabaseFixture.Key, resolution));
+            Assert.Equal("600dpi", aes.Decrypt(DatabaseFixture.Key, resolution));
 
             db.Execute("Insert Into AttributeNames Values (4, 'Serial Number', 1)");
             try

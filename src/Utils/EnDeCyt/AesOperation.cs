@@ -31,7 +31,7 @@ namespace IXVEVO.Vision.Utils.EnDeCyt
         /// This method decrypts the Base64 text that Encrypt made with the key
         /// </summary>
         /// <returns>Decrypted text</returns>
-        public string Decrpt(string key, string cipherText)
+        public string Decrypt(string key, string cipherText)
         {
             byte[] input = Convert.FromBase64String(cipherText);
             using(Aes aes = Aes.Create())

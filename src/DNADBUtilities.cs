@@ -89,7 +89,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         /// <param name="solutionTypeID">Solution type ID</param>
         public static List<Solution> GetSolutionDataFromDB(int deviceTypeID, int solutionID, int solutionTypeID)
         {
-            List<Solution> solutions = new List<Solution>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
             List<DataRow> dataRows = new List<DataRow>();
@@ -126,7 +125,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         {
             List<SolutionSequence> solutionSequences = new List<SolutionSequence>();
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "SolutionSequence";
 
             if(solutionID <= 0)
@@ -178,7 +176,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             DeviceSolution devSolution = null;
             Solution solution = null;
 
-            bool devMatch = (deviceID != null && deviceID.ToString().Length > 0) ? true : false;
+            bool devMatch = deviceID != null && deviceID.Length > 0;
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
             List<DataRow> dataRows = new List<DataRow>();
@@ -196,7 +194,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             }
 
             conditions.Add("SolutionID", ">=0");
-            if(deviceID != null && deviceID.ToString().Length > 0)
+            if(deviceID != null && deviceID.Length > 0)
             {
                 conditions.Add("DeviceID", deviceID);
             }
@@ -269,7 +267,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         {
             List<SolutionType> solutionTypes = new List<SolutionType>();
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "SolutionType";
 
             conditions.Add("SolutionTypeID", ">=0");
@@ -287,7 +284,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
         {
             List<ActionParameter> paraItems = new List<ActionParameter>();
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "ActionParameter";
 
             conditions.Add("ActionID", actionID);
@@ -524,7 +520,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<SolutionAction> solActions = new List<SolutionAction>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             List<SolutionActionView> solutionActionViews = null;
             List<SolutionActionView> solutionActionActs = null;
             SolutionAction solAction = null;
@@ -609,7 +604,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<DeviceSolution> solutions = new List<DeviceSolution>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "DeviceTypeSolutionView";
 
             conditions.Add("DeviceTypeID", deviceTypeID);
@@ -630,12 +624,11 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<DeviceSolutionLog> deviceSolutionLogs = new List<DeviceSolutionLog>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "SolutionLogView";
 
             conditions.Add("SolutionSquenceID", ">=0");
 
-            if(deviceID != null && deviceID.ToString().Length > 0)
+            if(deviceID != null && deviceID.Length > 0)
             {
                 conditions.Add("DeviceID", deviceID);
             }
@@ -659,7 +652,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<TroubleshootingLog> troubleshootingLogs = new List<TroubleshootingLog>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "TroubleshootingLog";
 
             conditions.Add("TroubleshootingID", ">=0");
@@ -677,7 +669,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             List<SolutionTransaction> solutionTransactions = new List<SolutionTransaction>();
 
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "SolutionTransaction";
 
             if(solutionID <= 0)
@@ -736,7 +727,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             DBDevice dbDevice = null;
             List<DBDevice> devices = null;
             Dictionary<string, object> conditions = new Dictionary<string, object>();
-            List<DataRow> dataRows = new List<DataRow>();
             string entityName = "DeviceBasicView";
 
             if(deviceID == null || deviceID.Trim().Length == 0)
@@ -809,7 +799,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 maxTransactionID = solutionTransactions.OrderByDescending(x => x.TransactionID).First().TransactionID;
             }
 
-            entity = null;
             entity = DBUtility.GetEntityFromName(entityName);
 
             columnItems = DBUtility.GetEntityColumns(entity.EntityID);
@@ -823,7 +812,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             }
 
 
-            dataTable.TableName = entity.TableName;
             row = dataTable.NewRow();
             row["SolutionID"] = item.SolutionID;
             row["DeviceID"] = item.DeviceID;
@@ -884,7 +872,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 maxTroubleShootingID = troubleShootingLogs.OrderByDescending(x => x.TroubleshootingID).First().TroubleshootingID;
             }
 
-            entity = null;
             entity = DBUtility.GetEntityFromName(entityName);
 
             columnItems = DBUtility.GetEntityColumns(entity.EntityID);
@@ -1294,7 +1281,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 return isValidData;
             }
 
-            if(JSONdata == null || JSONdata.ToString().Trim().Length == 0)
+            if(JSONdata == null || JSONdata.Trim().Length == 0)
             {
                 errMsg = "Can't save " + entity.EntityName + " to database due to empty JSON data";
                 ResultItem = logger.Error(900000, errMsg, 0);
@@ -1550,7 +1537,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             string entityName = "DeviceAttribute";
             string errMsg = "";
             Entity entity = null;
-            Dictionary<string, object> conditions = new Dictionary<string, object>();
             List<DataRow> dataRows = new List<DataRow>();
             List<DeviceAttribute> devAttributes = null;
             List<AttributeName> attrNameTypes = null;
@@ -1559,7 +1545,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             DataTable dataTable = null;
             DataRow row = null;
 
-            if(attrJSONdata == null || attrJSONdata.ToString().Trim().Length == 0)
+            if(attrJSONdata == null || attrJSONdata.Trim().Length == 0)
             {
                 errMsg = "Empty device attribute data";
                 ResultItem = logger.Error(900000, "Can't save device attributes to database due to " + errMsg, 0);
@@ -1577,9 +1563,8 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 dataTable.Columns.Add(col);
             }
 
-            List<AttributeType> devAttrTypes = GetAttributeTypes();
             attrNameTypes = GetAttributeNames();
-            devAttributes = JsonConvert.DeserializeObject<List<DeviceAttribute>>(attrJSONdata.ToString()); // deserialize JSON
+            devAttributes = JsonConvert.DeserializeObject<List<DeviceAttribute>>(attrJSONdata); // deserialize JSON
 
             foreach(DeviceAttribute item in devAttributes)
             {
@@ -1615,7 +1600,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                         }
 
                         dataRows.Clear();
-                        conditions.Clear();
 
                         row = dataTable.NewRow();
 
@@ -1662,7 +1646,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             string errMsg = "";
             string entityName = "DeviceConfiguration";
             Entity entity = null;
-            Dictionary<string, object> conditions = new Dictionary<string, object>();
             List<DataRow> dataRows = new List<DataRow>();
             List<DeviceConfiguration> devConfigs = null;
             DeviceConfiguration devCfgItem = null;
@@ -1735,7 +1718,6 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
                 dataTable.Columns.Add(col);
             }
 
-            conditions.Clear();
             dataRows.Clear();
 
             row = dataTable.NewRow();
@@ -1781,7 +1763,7 @@ namespace IXVEVO.Vision.Dirctr.DNA.DBHndl
             DataRow row = null;
 
 
-            devSettings = JsonConvert.DeserializeObject<List<DeviceSetting>>(settingJSON.ToString());
+            devSettings = JsonConvert.DeserializeObject<List<DeviceSetting>>(settingJSON);
 
             entity = DBUtility.GetEntityFromName(entityName);
             List<DataColumn> columnItems = DBUtility.GetEntityColumns(entity.EntityID);
